@@ -39,7 +39,7 @@ public class ChatItem : MonoBehaviour
         {
             c.g += 0.5f * Time.deltaTime;
         }
-        else
+        else if (bg.color.g > startColor.g)
         {
             c.g -= 0.5f * Time.deltaTime;
         }

@@ -17,10 +17,12 @@ public class UserControl : MonoBehaviour {
 		if (Input.GetKeyDown (KeyCode.Escape)) {
 			Camera.main.GetComponent<CamSmoothFollow> ().enabled = false;
 			Camera.main.GetComponent<CamFixTo> ().enabled = false;
-			if (Shared.instance != null){
+			// Only offline does Shared hold the car; online the player leaves the game, as Logic.OnMenu does.
+			if (Shared.instance.playerCar != null){
 				DestroyObject(Shared.instance.playerCar.gameObject);
 				Shared.instance.playerCar = null;
-			}	
+			} else
+				PhotonNetwork.Disconnect();
 			Application.LoadLevel ("VehicleSel");
 			// Stops here so no input is written this frame to the car that was just destroyed.
 			return;
