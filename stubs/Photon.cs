@@ -1,5 +1,4 @@
-// Stand-in for the Photon PUN 1.x client, with the game's server kept in this process: rooms, the
-// player and RPCs work within this one client, and the host acts as the other players. Nothing talks to a network.
+// Stand-in for the Photon PUN 1.x client, its server kept in this process; the host acts as the other players.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +29,7 @@ public class RoomInfo
 }
 public class Room : RoomInfo { }
 
-/// <summary>An ordered stream: what one car writes, another reads back in the same order.</summary>
+/// <summary>What one car writes, another reads back in the same order.</summary>
 public class PhotonStream
 {
 	public bool isWriting;
@@ -56,7 +55,7 @@ public class PhotonView : Photon.MonoBehaviour
 	public static PhotonView Get(Component c) => c.GetComponent<PhotonView>();
 	public static PhotonView Get(GameObject g) => g.GetComponent<PhotonView>();
 
-	/// <summary>Calls the [PunRPC] method on this object; no other client exists here to call.</summary>
+	/// <summary>Calls the [PunRPC] method on this object; no other client exists here.</summary>
 	public void RPC(string methodName, PhotonTargets target, params object[] args)
 	{
 		if (target != PhotonTargets.All) return;
@@ -87,7 +86,6 @@ public static class PhotonNetwork
 		others.Clear();
 	}
 
-	/// <summary>Connects to the lobby, which sends its room list.</summary>
 	public static bool ConnectUsingSettings(string version)
 	{
 		connected = true;
@@ -102,7 +100,7 @@ public static class PhotonNetwork
 		if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
 		if (rooms.Any(r => r.name == roomName))
 		{
-			Engine.Broadcast("OnPhotonCreateRoomFailed", new object[] { (short)32766, "A game with this name exists" });
+			Engine.Broadcast("OnPhotonCreateRoomFailed", new object[] { (short)32766, "Name taken" });
 			return false;
 		}
 		rooms.Add(room = new Room { name = roomName, visible = isVisible, open = isOpen, maxPlayers = maxPlayers, customProperties = customRoomProperties });
@@ -116,7 +114,7 @@ public static class PhotonNetwork
 		Room r = rooms.Find(x => x.name == roomName);
 		if (r == null || !r.open || r.playerCount >= r.maxPlayers)
 		{
-			Engine.Broadcast("OnPhotonJoinRoomFailed", new object[] { (short)32765, "The game is full, closed or gone" });
+			Engine.Broadcast("OnPhotonJoinRoomFailed", new object[] { (short)32765, "Full or closed" });
 			return false;
 		}
 		r.playerCount++;
@@ -126,7 +124,6 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	/// <summary>Leaves the room, which goes when no one is left, and the server.</summary>
 	public static void Disconnect()
 	{
 		if (room != null && --room.playerCount == 0) rooms.Remove(room);
@@ -142,14 +139,14 @@ public static class PhotonNetwork
 		return go;
 	}
 
-	/// <summary>The server's side: a room that another player made, sent to the lobby.</summary>
+	/// <summary>The server's side: a room that another player made.</summary>
 	public static void AddRoom(string name, int players, int max, int map)
 	{
 		rooms.Add(new Room { name = name, playerCount = players, maxPlayers = max, customProperties = new Hashtable { { "map", map } } });
 		if (connected) Engine.Broadcast("OnReceivedRoomListUpdate");
 	}
 
-	/// <summary>The server's side: another player enters the current room with a car.</summary>
+	/// <summary>Another player enters the current room with a car.</summary>
 	public static void Enter(string name, string carName)
 	{
 		PhotonPlayer p = new PhotonPlayer(name);
@@ -159,7 +156,7 @@ public static class PhotonNetwork
 		Engine.Broadcast("OnPhotonPlayerConnected", p);
 	}
 
-	/// <summary>The server's side: another player leaves the current room, and that player's car goes.</summary>
+	/// <summary>Another player leaves, and that player's car goes.</summary>
 	public static void Leave(string name)
 	{
 		PhotonPlayer p = others.Find(x => x.name == name);

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine and UnityEngine.UI): a plain in-process engine with no
-// rendering, sound or physics. The host registers scenes and prefabs as code and runs the frames (Engine).
+// Stand-in for the Unity engine and its UI: plain, with no rendering, sound or physics. The host
+// registers scenes and prefabs as code and runs the frames (Engine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -71,7 +71,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody => gameObject.rigidbody;
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
-		public T GetComponentInParent<T>() where T : class => gameObject.GetComponentInParent<T>();
 		public bool CompareTag(string tag) => gameObject.tag == tag;
 	}
 
@@ -267,7 +266,7 @@ namespace UnityEngine
 			Input.held.Clear();
 			Input.axes.Clear();
 			pending = null;
-			clock = Time.time = 0;
+			clock = Time.time = Screen.sleepTimeout = Application.targetFrameRate = 0;
 		}
 
 		public static GameObject Prefab(string name, Func<GameObject> build)
@@ -278,7 +277,7 @@ namespace UnityEngine
 			return g;
 		}
 
-		/// <summary>One frame: Awake and Start once on each enabled behaviour of an active object, Update, then the coroutines.</summary>
+		/// <summary>Awake and Start once on each enabled behaviour of an active object, Update, then the coroutines.</summary>
 		public static void Frame(float dt = 1 / 30f)
 		{
 			Load();
@@ -346,7 +345,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.Log(e.InnerException); }
 		}
 
-		/// <summary>A message to every active object, as physics, the UI and Photon send them.</summary>
+		/// <summary>A message to every active object, as Photon sends them.</summary>
 		public static void Broadcast(string method, object value = null)
 		{
 			foreach (GameObject g in scene.ToArray())

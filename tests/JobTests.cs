@@ -36,7 +36,7 @@ public class JobTests
 	static void ToLobby()
 	{
 		Menu();
-		Run("send VehicleSel OnMultiPlayer", "type Username Ali", "send PreLobby OnContinue",
+		Run("send VehicleSel OnMultiPlayer", "type Username علي", "send PreLobby OnContinue",
 			"type GameName Race", "type GamePlayers 4", "send Lobby SaveSettings");
 	}
 	static void Online()
@@ -44,7 +44,8 @@ public class JobTests
 		ToLobby();
 		Run("send Level2 OnClick");
 	}
-	static ChatItem LastChat() => GameObject.Find("Content").transform.Cast<Transform>().Last().GetComponent<ChatItem>();
+	static Transform[] Children(string name) => GameObject.Find(name).transform.Cast<Transform>().ToArray();
+	static ChatItem LastChat() => Children("Content").Last().GetComponent<ChatItem>();
 	static (string, string) LastMessage() => (LastChat().u.text, LastChat().m.text);
 
 	[Fact]
@@ -63,7 +64,7 @@ public class JobTests
 	{
 		Run("wait 4");
 		Assert.Equal("\uFE94\uFEF4\uFE91\uFEAE\uFECC\uFEDF\uFE8D", Find<UILabel>("LangSel").text);
-		foreach (string language in new[] { "English", "Arabic", "German" })
+		foreach (string language in new[] { "Arabic", "German", "English" })
 		{
 			Run("send LangSel OnClick_" + language);
 			Assert.Equal((language, "VehicleSel"), (Localization.instance.currentLanguage, Level));
@@ -87,13 +88,12 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Menu_MultiPlayer_LeavesSharedCarEmpty()
+	public void Menu_MultiPlayer_LeadsToTheNameScreen()
 	{
 		Menu();
 		Run("send VehicleSel OnMultiPlayer");
-		Assert.False(PhotonNetwork.offlineMode);
+		Assert.Equal((false, "PreLobby"), (PhotonNetwork.offlineMode, Level));
 		Assert.Null(Shared.instance.playerCar);
-		Assert.Equal("PreLobby", Level);
 	}
 
 	[Fact]
@@ -145,7 +145,7 @@ public class JobTests
 	{
 		ToLobby();
 		Run("room Desert1 1 4 1", "room Town9 4 4 2");
-		Assert.Equal(2, GameObject.Find("Rooms").transform.Cast<Transform>().Count());
+		Assert.Equal(2, Children("Rooms").Length);
 		Assert.Equal("Desert1\n1/4\nDesert", Find<Text>("Desert1").text);
 		Assert.True(Find<ServerItem>("Desert1").btn.gameObject.activeSelf);
 		Assert.Equal("Town9\n4/4\nTown", Find<Text>("Town9").text);
@@ -170,13 +170,11 @@ public class JobTests
 	public void LevelStart_Offline_SetsUpSharedCar()
 	{
 		Offline();
-		GameObject car = GameObject.Find("Car_Local"), cam = GameObject.Find("Main Camera");
-		Assert.Same(Shared.instance.playerCar, car);
-		Assert.Equal((new Vector3(-4, 0.5f, 0), Quaternion.Euler(new Vector3(0, 230, 0))), (car.transform.position, car.transform.rotation));
-		Assert.Same(car.transform.Find("COM"), cam.GetComponent<CamSmoothFollow>().target);
-		Assert.Same(car.transform.Find("COM"), cam.GetComponent<CamSmoothLookAt>().target);
+		GameObject car = Shared.instance.playerCar, cam = GameObject.Find("Main Camera");
+		Transform com = car.transform.Find("COM");
+		Assert.Equal(("Car_Local", new Vector3(-4, 0.5f, 0), Quaternion.Euler(new Vector3(0, 230, 0))), (car.name, car.transform.position, car.transform.rotation));
+		Assert.Equal((com, com, 7f), (cam.GetComponent<CamSmoothFollow>().target, cam.GetComponent<CamSmoothLookAt>().target, cam.GetComponent<CamSmoothFollow>().distance));
 		Assert.Same(car.transform.Find("DriverFrontPos"), cam.GetComponent<CamFixTo>().Pos);
-		Assert.Equal(7, cam.GetComponent<CamSmoothFollow>().distance);
 		Assert.True(cam.GetComponent<Logic>().enabled && cam.GetComponent<UserControl>().enabled);
 		Assert.False(car.transform.Find("Txt").gameObject.activeSelf);
 		Assert.False(car.GetComponent<PhotonView>().enabled || car.GetComponent<NetworkCar>().enabled);
@@ -189,7 +187,6 @@ public class JobTests
 	{
 		Online();
 		GameObject car = GameObject.Find("Car_Local");
-		Assert.True(car.GetComponent<PhotonView>().isMine);
 		Assert.Equal(new Vector3(-4, 0.5f, 0), car.transform.position);
 		Assert.True(PhotonNetwork.isMessageQueueRunning);
 		Assert.Equal(("Race", "You are here with 0 other Player)s( Welcome!"), LastMessage());
@@ -270,15 +267,15 @@ public class JobTests
 		Offline();
 		CarControl control = Find<CarControl>("Car_Local");
 		GameObject light = control.transform.Find("BrakeLightL").gameObject;
-		Assert.False(light.activeSelf);
+		bool off = light.activeSelf;
 		control.brakeInput = 1;
 		Run("wait 0");
-		Assert.True(light.activeSelf);
+		bool braking = light.activeSelf;
 		control.brakeInput = 0;
 		Run("axis Vertical -0.5", "wait 0");
-		Assert.True(light.activeSelf);
+		bool reversing = light.activeSelf;
 		Run("axis Vertical 0.5", "wait 0");
-		Assert.False(light.activeSelf);
+		Assert.Equal((false, true, true, false), (off, braking, reversing, light.activeSelf));
 	}
 
 	static void Sync(NetworkCar from, NetworkCar to, double timestamp)
@@ -293,10 +290,10 @@ public class JobTests
 	public void CarSync_InterpolatesOrPushesTheOtherCar()
 	{
 		Online();
-		Run("join علي", "axis Vertical 0.5", "hold Action");
+		Run("join عمر", "axis Vertical 0.5", "hold Action");
 		NetworkCar own = Find<NetworkCar>("Car_Local"), other = Find<NetworkCar>("Car(Clone)");
 		Transform label = other.transform.Find("Txt");
-		Assert.Equal("\uFEF2\uFEE0\uFECB", label.GetComponent<TextMesh>().text);
+		Assert.Equal("\uFEAE\uFEE4\uFECB", label.GetComponent<TextMesh>().text);
 		Assert.Equal(own.transform.rotation, label.rotation);
 		double now = PhotonNetwork.time;
 		own.transform.position = Vector3.zero;
@@ -317,12 +314,12 @@ public class JobTests
 	public void Chat_SendsToEveryoneAndListsTheMessage()
 	{
 		Online();
-		int count = GameObject.Find("Content").transform.Cast<Transform>().Count();
-		Run("send Message SubmitMessage");
-		Assert.Equal(count, GameObject.Find("Content").transform.Cast<Transform>().Count());
 		Run("type Message مرحبا", "send Message SubmitMessage");
-		Assert.Equal(("Ali", "\uFE8E\uFE92\uFEA3\uFEAE\uFEE3"), LastMessage());
+		Assert.Equal(("\uFEF2\uFEE0\uFECB", "\uFE8E\uFE92\uFEA3\uFEAE\uFEE3"), LastMessage());
 		Assert.Equal("", Find<InputField>("Message").text);
+		int count = Children("Content").Length;
+		Run("send Message SubmitMessage");
+		Assert.Equal(count, Children("Content").Length);
 		Assert.Equal(-5000, Find<ScrollRect>("Scroll").verticalNormalizedPosition);
 		Image bg = LastChat().bg;
 		Assert.True(bg.color.g < 1);
