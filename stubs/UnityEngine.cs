@@ -284,7 +284,7 @@ namespace UnityEngine
 			clock += dt;
 			Time.deltaTime = dt;
 			Time.time = (float)clock;
-			MonoBehaviour[] all = scene.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToArray();
+			MonoBehaviour[] all = Behaviours();
 			for (int stage = 0; stage < 3; stage++)
 				foreach (MonoBehaviour b in all) Run(b, stage);
 			foreach (var r in routines.ToArray())
@@ -297,6 +297,7 @@ namespace UnityEngine
 			Load();
 		}
 
+		static MonoBehaviour[] Behaviours() => scene.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToArray();
 		static bool Live(MonoBehaviour b) => b.enabled && b.gameObject.inScene && b.gameObject.activeInHierarchy;
 
 		static void Run(MonoBehaviour b, int stage)
@@ -321,7 +322,7 @@ namespace UnityEngine
 			pending = null;
 			Debug.Log("Level " + Application.loadedLevelName);
 			scenes[Application.loadedLevelName]();
-			foreach (MonoBehaviour b in scene.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToArray()) Run(b, 0);
+			foreach (MonoBehaviour b in Behaviours()) Run(b, 0);
 		}
 
 		public static void Remove(GameObject g)
