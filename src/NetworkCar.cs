@@ -72,7 +72,7 @@ public class NetworkCar : Photon.MonoBehaviour
              Quaternion VehRot = transform.localRotation;
 
              Vector3 VehVel = rigidbody.velocity;
-             Vector2 anVel = rigidbody.angularVelocity;
+             Vector3 anVel = rigidbody.angularVelocity;
 
 
              // The three inputs and then the horn flag are read back by casts in this exact order.
@@ -105,7 +105,7 @@ public class NetworkCar : Photon.MonoBehaviour
              // These starting values are overwritten by the reads below.
              Quaternion VehRot = Quaternion.identity;
              Vector3 VehVel = Vector3.zero;
-             Vector2 anVel = Vector3.zero;
+             Vector3 anVel = Vector3.zero;
              State state = new State();
 
 

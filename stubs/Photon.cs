@@ -40,7 +40,6 @@ public class PhotonStream
 	public object ReceiveNext() => data[next++];
 	public void Serialize(ref Vector3 v) => Pass(ref v);
 	public void Serialize(ref Quaternion q) => Pass(ref q);
-	public void Serialize(ref Vector2 v) => Pass(ref v);
 	void Pass<T>(ref T v)
 	{
 		if (isWriting) SendNext(v);

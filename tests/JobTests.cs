@@ -305,9 +305,10 @@ public class JobTests
 		Assert.Equal(5, other.transform.position.x, 3);
 		Assert.Equal(0.5f, other.GetComponent<CarControl>().motorInput, 3);
 		own.rigidbody.velocity = new Vector3(0, 0, 7);
+		own.rigidbody.angularVelocity = new Vector3(0, 1, 2);
 		Sync(own, other, now - 0.5);
 		Engine.Call(other, "Update");
-		Assert.Equal(new Vector3(0, 0, 7), other.rigidbody.velocity);
+		Assert.Equal((new Vector3(0, 0, 7), new Vector3(0, 1, 2)), (other.rigidbody.velocity, other.rigidbody.angularVelocity));
 	}
 
 	[Fact]
