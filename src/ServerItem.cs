@@ -8,18 +8,18 @@ public class ServerItem : MonoBehaviour
 
 	private string roomName;
 
-	public void Init(string name, int minPlayers, int maxPlayers, int mapId)
+	public void Init(string name, int playerCount, int maxPlayers, int mapId)
 	{
 		roomName = name;
 		string map = "Desert";
 		// Any map id other than 2 shows as Desert.
 		if (mapId == 2) map = "Town";
 
-		text.text = name + "\n" + minPlayers.ToString() + "/" + maxPlayers.ToString() + "\n" + map;
+		text.text = name + "\n" + playerCount.ToString() + "/" + maxPlayers.ToString() + "\n" + map;
 		text.text = ArabicSupport.ArabicFixer.Fix(text.text, false, false);
 
 		// Full rooms get no join button.
-		if (minPlayers >= maxPlayers)
+		if (playerCount >= maxPlayers)
 			btn.gameObject.SetActive(false);
 	}
 
