@@ -46,6 +46,6 @@ public class ButtonLevel : MonoBehaviour
 
         // Game_Private set to 1 hides the room. Any other value, including unset, makes it
         // visible.
-        PhotonNetwork.CreateRoom(PlayerPrefs.GetString("Game_Name"), PlayerPrefs.GetInt("Game_Private") == 1 ? false : true, true, PlayerPrefs.GetInt("Game_Players"), customProps, customPropsToExpose);
+        PhotonNetwork.CreateRoom(PlayerPrefs.GetString("Game_Name"), PlayerPrefs.GetInt("Game_Private") != 1, true, PlayerPrefs.GetInt("Game_Players"), customProps, customPropsToExpose);
     }
 }
