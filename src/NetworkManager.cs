@@ -43,11 +43,11 @@ public class NetworkManager : MonoBehaviour {
         go.transform.Find("Txt").gameObject.SetActive(false);
     }
 
-    void OnPhotonPlayerConnected(PhotonPlayer con){
-        logic.AddChatMessage(con.name, "User joined.");
+    void OnPhotonPlayerConnected(PhotonPlayer player){
+        logic.AddChatMessage(player.name, "User joined.");
     }
 
-    void OnPhotonPlayerDisconnected(PhotonPlayer con){
-        logic.AddChatMessage(con.name, "User left.");
+    void OnPhotonPlayerDisconnected(PhotonPlayer player){
+        logic.AddChatMessage(player.name, "User left.");
     }
 }

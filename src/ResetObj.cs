@@ -4,7 +4,7 @@ public class ResetObj : MonoBehaviour
 {
 	private Vector3 startPos;
 	private Quaternion startRot;
-	private bool collision;
+	private bool resetting;
 
 	void Start()
 	{
@@ -15,11 +15,11 @@ public class ResetObj : MonoBehaviour
 	void OnCollisionEnter(Collision c)
 	{
 		// One reset at a time; hits during the 5-second wait are ignored.
-		if (collision) return;
+		if (resetting) return;
 		// Ground contact never triggers a reset.
 		if (c.collider.CompareTag("Ground")) return;
 
-		collision = true;
+		resetting = true;
 		StartCoroutine(PlaceObj());
 	}
 
@@ -32,6 +32,6 @@ public class ResetObj : MonoBehaviour
 		transform.rigidbody.velocity = Vector3.zero;
 		transform.rigidbody.angularVelocity = Vector3.zero;
 
-		collision = false;
+		resetting = false;
 	}
 }

@@ -8,7 +8,7 @@ public class RszChat : MonoBehaviour
 	/// <summary>
 	/// Starts expanded.
 	/// </summary>
-	private bool min = false;
+	private bool minimized = false;
 	private Text text;
 
 	void Start()
@@ -23,7 +23,7 @@ public class RszChat : MonoBehaviour
 		Vector3 pos = rt.localPosition;
 
 		// Collapsing shifts the panel 330 units left; expanding returns x to 0.
-		if (!min)
+		if (!minimized)
 		{
 			pos.x = -330;
 			rt.localPosition = pos;
@@ -36,6 +36,6 @@ public class RszChat : MonoBehaviour
 			text.text = "<<<";
 		}
 
-		min = !min;
+		minimized = !minimized;
 	}
 }
