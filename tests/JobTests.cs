@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of ../shared/JOBS.md, each through the example's scenes and the commands a player types.
+/// What the game does, each part through the example's scenes and the commands a player types.
 /// </summary>
 public class JobTests
 {
